@@ -58,7 +58,7 @@ public class Level_Controller : MonoBehaviour
     void Update()
     {
         // See if all the Collectibles for the level have been collected
-        if (goal.WasCollected())
+        if (goal.WasCollected() && !m_wasLevelCompleted)
         {
             StartCoroutine(LevelComplete());
         }
@@ -162,6 +162,11 @@ public class Level_Controller : MonoBehaviour
         m_wasLevelCompleted = true;
         StartCoroutine(fader.FadeOut());
         
+        if (levelID < 5)
+        {
+            Game_Controller.instance.UnlockLevel(levelID + 1);
+        }
+
         // Store values to be used in the Level Completed Scene
         Game_Controller.instance.OnLevelComplete(levelID,
                                                   m_playerScore,
@@ -171,11 +176,6 @@ public class Level_Controller : MonoBehaviour
                                                   m_numberOfEnemiesRemaining,
                                                   m_numberOfCollectiblesAtStart,
                                                   m_numberOfCollectiblesRemaining);
-
-        if (levelID < 5)
-        {
-            Game_Controller.instance.UnlockLevel(levelID + 1);
-        }
 
         yield return new WaitForSeconds(1.5f);
 
