@@ -155,8 +155,8 @@ public static class Scenes
         level.score = Ui("Score", typeof(Text)).GetComponent<Text>();
         level.fader = Ui("FadeQuad", typeof(Image), typeof(UI_Fader)).GetComponent<UI_Fader>();
         level.fader.fadeLength = 1;
-        Ui("PauseButton", typeof(Generic_CanPause), typeof(Generic_ObjectToggler));
-        Ui("PausePanel").SetActive(false);
+        GameObject pauseButton = Ui("PauseButton", typeof(Generic_CanPause), typeof(Generic_ObjectToggler));
+        Child(pauseButton, Ui("PausePanel")).SetActive(false);
 
         // The camera and the background
         GameObject camera = Put("Camera", 0, typeof(Camera), typeof(Camera_FollowGameObject));
