@@ -9,7 +9,7 @@ namespace UnityEngine
     public class Rigidbody2D : Component
     {
         public Vector2 velocity;
-        public float angularVelocity;
+        float m_angularVelocity;
         public float gravityScale = 1;
 
         public Vector2 position
@@ -31,13 +31,13 @@ namespace UnityEngine
 
         public void AddTorque(float torque)
         {
-            angularVelocity += torque * 0.02f;
+            m_angularVelocity += torque * 0.02f;
         }
 
         internal void Move(float deltaTime)
         {
             position = position + velocity * deltaTime;
-            transform.Rotate(0, 0, angularVelocity * deltaTime);
+            transform.Rotate(0, 0, m_angularVelocity * deltaTime);
         }
     }
 

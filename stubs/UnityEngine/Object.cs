@@ -205,11 +205,6 @@ namespace UnityEngine
             get { return this; }
         }
 
-        public bool activeSelf
-        {
-            get { return m_active; }
-        }
-
         public void SetActive(bool value)
         {
             m_active = value;
@@ -423,11 +418,6 @@ namespace UnityEngine
         public Vector3 up
         {
             get { return rotation * new Vector3(0, 1, 0); }
-        }
-
-        public int childCount
-        {
-            get { return m_children.Count; }
         }
 
         public Transform GetChild(int index)
