@@ -142,8 +142,8 @@ namespace UnityEngine
 
     public struct Keyframe
     {
-        public float time;
-        public float value;
+        internal float time;
+        internal float value;
 
         public Keyframe(float time, float value)
         {
@@ -154,7 +154,7 @@ namespace UnityEngine
 
     public class AnimationCurve
     {
-        public Keyframe[] keys;
+        Keyframe[] keys;
 
         public AnimationCurve(params Keyframe[] keys)
         {

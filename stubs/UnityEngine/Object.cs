@@ -370,9 +370,9 @@ namespace UnityEngine
         internal List<Transform> m_children = new List<Transform>();
         Transform m_parent;
 
-        public Vector3 localPosition;
+        internal Vector3 localPosition;
         public Vector3 localScale = new Vector3(1, 1, 1);
-        public Quaternion localRotation = Quaternion.identity;
+        internal Quaternion localRotation = Quaternion.identity;
 
         public Transform parent
         {
