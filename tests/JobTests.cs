@@ -172,6 +172,21 @@ public class JobTests : GameTest
         Assert.Equal(1, Scenes.Find<Animator>("Goal").speed);
         Scenes.Run(1);
         Assert.Equal(1, GameObject.Find("Reward").transform.position.y, 1);
+
+        // A pickup or goal with no AudioSource is taken all the same
+        foreach (Type pickup in new[] { typeof(Collectible_Collect), typeof(Collectible_Health) })
+        {
+            var silent = new GameObject("SilentPickup", typeof(SpriteRenderer), typeof(BoxCollider2D), pickup);
+            Scenes.Run(Scenes.Frame);
+            Host.Touch(Body, silent);
+            Scenes.Run(Scenes.Frame);
+            Assert.Null(GameObject.Find("SilentPickup"));
+        }
+        var silentGoal = new GameObject("SilentGoal", typeof(Animator), typeof(BoxCollider2D), typeof(Collectible_Goal));
+        silentGoal.GetComponent<Collectible_Goal>().reward = GameObject.Find("Reward");
+        Scenes.Run(Scenes.Frame);
+        Host.Touch(Body, silentGoal);
+        Assert.Equal(1, silentGoal.GetComponent<Animator>().speed);
     }
 
     [Fact]

@@ -43,7 +43,7 @@ public class Collectible_Collect : MonoBehaviour
 		collected = true;
 		this.gameObject.GetComponent<SpriteRenderer> ().enabled = false;
 
-		while (audioSrc.isPlaying) {
+		while (audioSrc != null && audioSrc.isPlaying) {
 			yield return null;
 		}
 

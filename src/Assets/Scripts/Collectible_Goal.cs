@@ -50,7 +50,7 @@ public class Collectible_Goal : MonoBehaviour
 
 		collected = true;
 
-		while (audioSrc.isPlaying) {
+		while (audioSrc != null && audioSrc.isPlaying) {
 			yield return null;
 		}
 	}

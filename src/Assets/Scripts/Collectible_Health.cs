@@ -45,7 +45,7 @@ public class Collectible_Health : MonoBehaviour
 		collected = true;
 		this.gameObject.GetComponent<SpriteRenderer> ().enabled = false;
 
-		while (audioSrc.isPlaying) {
+		while (audioSrc != null && audioSrc.isPlaying) {
 			yield return null;
 		}
 
