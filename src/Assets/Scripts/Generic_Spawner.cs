@@ -26,7 +26,7 @@ public class Generic_Spawner : MonoBehaviour
         { 
             yield return new WaitForSeconds(delayBetweenSpawns);
 
-            GameObject newObject = Instantiate(objectReference) as GameObject;
+            GameObject newObject = Instantiate(objectReference);
             newObject.transform.position = transform.position;
 
             if (newObject.GetComponent<Enemy_MeleeController>() != null || newObject.GetComponent<Enemy_RangedController>() != null)

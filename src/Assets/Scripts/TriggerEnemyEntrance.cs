@@ -44,7 +44,7 @@ public class TriggerEnemyEntrance : MonoBehaviour
     {
         for (int i = 0; i < amount; i++)
         {
-            GameObject newEnemy = Instantiate(enemy) as GameObject;
+            GameObject newEnemy = Instantiate(enemy);
             newEnemy.transform.position = SpawnPoint.transform.position;
             // Mirroring the sprite direction of the enemy
             if (mirrorFacingDirection)
