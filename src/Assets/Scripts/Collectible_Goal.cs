@@ -41,7 +41,7 @@ public class Collectible_Goal : MonoBehaviour
 		Level_Controller.GetCurrentLevel ().AddScore (scoreValue);
 		Level_Controller.GetCurrentLevel ().SubtractCollectible ();
 
-		GameObject rewardObject = Instantiate (reward, this.transform.position, Quaternion.identity);
+		Instantiate (reward, this.transform.position, Quaternion.identity);
 		anim.speed = 1;
 
 		if (audioSrc != null) {
